@@ -40,9 +40,9 @@ namespace DIHOFA
         {
             DCXREQClass DCXReq = null;
             FailedFolderPath = Properties.Settings.Default.Failed_Files_Folder;
-            if (FailedFolderPath[FailedFolderPath.Length - 1] != '\\')
+            if (FailedFolderPath[FailedFolderPath.Length - 1] != Path.DirectorySeparatorChar)
             {
-                FailedFolderPath += "\\";
+                FailedFolderPath += Path.DirectorySeparatorChar;
             }
             BuildListsOfFilesToSend(Properties.Settings.Default.DIHOFA_Hot_Folder);
             if (FilesLists.Count > 0)
@@ -133,9 +133,9 @@ namespace DIHOFA
                     if (FilePath.Trim() != string.Empty)
                     {
                         FileInfo fileInfo = new FileInfo(FilePath);
-                        string Path = fileInfo.DirectoryName.Replace(Properties.Settings.Default.DIHOFA_Hot_Folder, "\\");
+                        string Path = fileInfo.DirectoryName.Replace(Properties.Settings.Default.DIHOFA_Hot_Folder, System.IO.Path.DirectorySeparatorChar.ToString());
                         string FileName = fileInfo.Name;
-                        string fullPath = FailedFolderPath + Path + "\\" + FileName;
+                        string fullPath = FailedFolderPath + Path + System.IO.Path.DirectorySeparatorChar + FileName;
                         if (File.Exists(fullPath))
                         {
                             File.Delete(fullPath);
@@ -182,7 +182,7 @@ namespace DIHOFA
 
         private static void ReleaseComObject(object o)
         {
-            if (o != null)
+            if (o != null && System.Runtime.InteropServices.Marshal.IsComObject(o))
             {
                 System.Runtime.InteropServices.Marshal.ReleaseComObject(o);
             }
