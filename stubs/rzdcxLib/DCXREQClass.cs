@@ -18,10 +18,8 @@ namespace rzdcxLib
                     "-aet \"" + callingAETitle + "\" -aec \"" + calledAETitle + "\" \"" + host + "\" " + port + " \"" + fileName + "\"");
                 info.UseShellExecute = false;
                 info.RedirectStandardError = true;
-                info.RedirectStandardOutput = true;
                 using (Process storescu = Process.Start(info))
                 {
-                    storescu.StandardOutput.ReadToEndAsync();
                     string errors = storescu.StandardError.ReadToEnd();
                     storescu.WaitForExit();
                     if (storescu.ExitCode == 0)
