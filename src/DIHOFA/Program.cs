@@ -133,7 +133,7 @@ namespace DIHOFA
                     if (FilePath.Trim() != string.Empty)
                     {
                         FileInfo fileInfo = new FileInfo(FilePath);
-                        string Path = fileInfo.DirectoryName.Replace(Properties.Settings.Default.DIHOFA_Hot_Folder, System.IO.Path.DirectorySeparatorChar.ToString());
+                        string Path = fileInfo.DirectoryName.Replace(Properties.Settings.Default.DIHOFA_Hot_Folder.TrimEnd(System.IO.Path.DirectorySeparatorChar), System.IO.Path.DirectorySeparatorChar.ToString());
                         string FileName = fileInfo.Name;
                         string fullPath = FailedFolderPath + Path + System.IO.Path.DirectorySeparatorChar + FileName;
                         if (File.Exists(fullPath))

@@ -131,8 +131,10 @@ namespace DIHOFA.Tests
         {
             Listen();
             NotDicom("sub/bad.dcm");
-            string[] log = Run();
+            NotDicom("top.dcm");
+            string[] log = Run(hot: Hot + Path.DirectorySeparatorChar);
             Assert.True(File.Exists(Path.Combine(Failed, "sub", "bad.dcm")));
+            Assert.True(File.Exists(Path.Combine(Failed, "top.dcm")));
             Assert.Empty(Directory.GetFileSystemEntries(Hot));
             Assert.True(Logged(log, EventLogEntryType.Error, " Failed: "));
         }
