@@ -57,7 +57,7 @@ namespace DIHOFA
                         DCXReq.Send(Properties.Settings.Default.Application_AE_Title,
                                     Properties.Settings.Default.Target_AE_Title,
                                     Properties.Settings.Default.Target_Host,
-                                    (ushort)Properties.Settings.Default.Target_Port,
+                                    Properties.Settings.Default.Target_Port,
                                     FilesList,
                                     out succeededInstances,
                                     out failedInstances);
