@@ -22,9 +22,8 @@ namespace DIHOFA
                     EventLog.CreateEventSource(mAppName, mAppName);
                 }
             }
-            catch (Exception Ex)
+            catch (Exception)
             {
-                string errorMessage = Ex.Message;
             }
         }//EventLogger
 
