@@ -89,21 +89,21 @@ namespace DIHOFA
         {
             string[] Files = Directory.GetFiles(DirPath, "*.*", SearchOption.AllDirectories);
             int filesCount = 0;
-            string Path = string.Empty;
+            string FilesList = string.Empty;
             foreach (var FilePath in Files)
             {
                 if (filesCount == Properties.Settings.Default.Maximum_Files_To_Send)
                 {
-                    FilesLists.Add(Path);
-                    Path = string.Empty;
+                    FilesLists.Add(FilesList);
+                    FilesList = string.Empty;
                     filesCount = 0;
                 }
-                Path += FilePath + ";";
+                FilesList += FilePath + ";";
                 filesCount++;
             }
-            if (Path.Length > 0)
+            if (FilesList.Length > 0)
             {
-                FilesLists.Add(Path);
+                FilesLists.Add(FilesList);
             }
 
         }//BuildListsOfFilesToSend
@@ -133,16 +133,16 @@ namespace DIHOFA
                     if (FilePath.Trim() != string.Empty)
                     {
                         FileInfo fileInfo = new FileInfo(FilePath);
-                        string Path = fileInfo.DirectoryName.Replace(Properties.Settings.Default.DIHOFA_Hot_Folder.TrimEnd(System.IO.Path.DirectorySeparatorChar), System.IO.Path.DirectorySeparatorChar.ToString());
+                        string SubFolderPath = fileInfo.DirectoryName.Replace(Properties.Settings.Default.DIHOFA_Hot_Folder.TrimEnd(Path.DirectorySeparatorChar), Path.DirectorySeparatorChar.ToString());
                         string FileName = fileInfo.Name;
-                        string fullPath = FailedFolderPath + Path + System.IO.Path.DirectorySeparatorChar + FileName;
+                        string fullPath = FailedFolderPath + SubFolderPath + Path.DirectorySeparatorChar + FileName;
                         if (File.Exists(fullPath))
                         {
                             File.Delete(fullPath);
                         }
-                        if (DirPath != FailedFolderPath + Path)
+                        if (DirPath != FailedFolderPath + SubFolderPath)
                         {
-                            DirPath = FailedFolderPath + Path;
+                            DirPath = FailedFolderPath + SubFolderPath;
                             if (!Directory.Exists(DirPath))
                             {
                                 Directory.CreateDirectory(DirPath);
