@@ -14,9 +14,9 @@ namespace DIHOFA
         {
             try
             {
-                Process[] pname = Process.GetProcessesByName("DIHOFA");
-                if (pname != null)
-                    if (pname.Length > 1)
+                Process[] processes = Process.GetProcessesByName("DIHOFA");
+                if (processes != null)
+                    if (processes.Length > 1)
                     {
                         EventLogger.LogEvent(EventLogEntryType.Warning, "Previous sending was not finished");
                         return;
